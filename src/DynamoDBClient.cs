@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Amazon.DynamoDBv2;
 using Amazon.DynamoDBv2.DataModel;
-using Amazon.DynamoDBv2.Model;
 
 public class DynamoDBClient {
     private AmazonDynamoDBClient client;

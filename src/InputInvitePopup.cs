@@ -67,7 +67,7 @@ public class InputInvitePopup : TorsatoBasePopup {
 			m.UpdateInviteCondition(ic);
 			//シナリオ開放
 			GameManager.eCharactor openChara = Util.AddInsentive(Util.InsentiveType.Invite);
-			if (openChara == GameManager.eCharactor.NONAME){
+			if (openChara == GameManager.eCharactor.None){
 				errorMessage = "開放できるシナリオはありません";
 			}else{
 				// invite_code入力済フラグON

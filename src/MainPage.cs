@@ -1,8 +1,7 @@
 using Torsato.Lib;
 using System.Collections;
-using GeneralEnum;
+using static GeneralEnum;
 using UnityEngine;
-using UnityEngine.iOS;
 
 public class MainPage : TorsatoBasePage
 {

@@ -1,5 +1,5 @@
 using Torsato.Lib;
-using GeneralEnum;
+using static GeneralEnum;
 using System.Collections;
 using UnityEngine;
 

@@ -75,7 +75,7 @@ public class StoryEndPopup : TorsatoBasePopup {
 				BgTex.mainTexture = PrologueBgImgs;
 				TitleTex.enabled = false;
 				
-				if (GameDataManager.GameDatas.selected_charactor == GameManager.eCharactor.NONAME){
+				if (GameDataManager.GameDatas.selected_charactor == GameManager.eCharactor.None){
 					nextPage = PageController.ePage.CharaSelectPage;
 				}else{
 					nextPage = PageController.ePage.CharaHomePage;

@@ -1,6 +1,6 @@
 using Torsato.Lib;
 using System.Collections;
-using GeneralEnum;
+using static GeneralEnum;
 using LitJson;
 using UnityEngine;
 

@@ -1,0 +1,10 @@
+// Stand-in for Unity's UI event data.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData { }
+
+    public class PointerEventData : BaseEventData
+    {
+        public int button;
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for Utage's exported scenario asset; carries no data.
+namespace Utage
+{
+	public class AdvScenarioDataExported : UnityEngine.Object
+	{
+	}
+}

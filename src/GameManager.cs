@@ -67,6 +67,11 @@ public class GameManager : MonoBehaviour
 
     private void OnGUI()
     {
+        // デバッグメニュー
+        if (IsDebugMenu && GUI.Button(new Rect(10, 10, 200, 60), "Debug"))
+        {
+            PopupController.CallPopup(PopupController.ePopup.DebugPopup);
+        }
     }
 
 	/// <summary>

@@ -704,5 +704,13 @@ public class UtageUguiBoot : UguiView
 		Close();
 		//タイトルを開く
 		title.Open();
+
+		// シナリオが終わったら読了を記録してメインへ戻る
+		while (!this.Engine.IsEndScenario)
+		{
+			yield return 0;
+		}
+		GameDataManager.SetStoryReadEnd();
+		Application.LoadLevel("main");
 	}
 }

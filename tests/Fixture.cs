@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,17 @@ public static class Device
         GameDataManager.LoadEnd = null;
         GameDataManager.ResetStoryReadEnd();
         GameDataManager.LoadData();
+        GameDataManager.BootPage = PageController.ePage.MainPage;
+        GameManager.InviteView = false;
+        Soomla.Store.SoomlaStore.ResetForTest();
+    }
+
+    /// <summary>As after a restart of the app: no game data in memory, so the boot loads it from the save.</summary>
+    public static void Restart()
+    {
+        var manager = typeof(GameDataManager).GetField("s_pInstance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        typeof(GameDataManager).GetField("m_pGameData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, null);
+        GameDataManager.LoadEnd = null;
     }
 }
 

@@ -41,10 +41,7 @@ namespace UnityEngine
         /// <summary>Replaces the scene's objects with the named scene at once.</summary>
         public static void LoadScene(string name)
         {
-            foreach (var go in Roots) DestroyNow(go);
-            s_roots.Clear();
-            s_coroutines.Clear();
-            s_destroyQueue.Clear();
+            ClearScene();
             SceneName = name;
             s_loading = true;
             try { s_scenes[name](); }
@@ -52,15 +49,20 @@ namespace UnityEngine
             foreach (var go in Roots) if (go.activeInHierarchy) AwakeTree(go);
         }
 
-        internal static void RequestScene(string name) { s_pendingScene = name; }
-
-        /// <summary>Clears the scene, queues and errors.</summary>
-        public static void Reset()
+        static void ClearScene()
         {
             foreach (var go in Roots) DestroyNow(go);
             s_roots.Clear();
             s_coroutines.Clear();
             s_destroyQueue.Clear();
+        }
+
+        internal static void RequestScene(string name) { s_pendingScene = name; }
+
+        /// <summary>Clears the scene, queues and errors.</summary>
+        public static void Reset()
+        {
+            ClearScene();
             s_pendingScene = null;
             SceneName = null;
             lock (Errors) Errors.Clear();

@@ -40,6 +40,13 @@ public static class Device
         Soomla.Store.SoomlaStore.ResetForTest();
     }
 
+    /// <summary>What the save holds now, as a new read of PlayerPrefs finds it (null if nothing was saved).</summary>
+    public static GameData Saved()
+    {
+        string json = PlayerPrefs.GetString("game_data", "");
+        return json == "" ? null : LitJson.JsonMapper.ToObject<GameData>(json);
+    }
+
     /// <summary>As after a restart of the app: no game data in memory, so the boot loads it from the save.</summary>
     public static void Restart()
     {

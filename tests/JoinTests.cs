@@ -11,14 +11,6 @@ public class JoinTests
 {
     static GameData Data { get { return GameDataManager.GameDatas; } }
 
-    // The game data as a new read of the save finds it.
-    static GameData Saved()
-    {
-        Device.Restart();
-        GameDataManager.LoadData();
-        return GameDataManager.GameDatas;
-    }
-
     // The item the DynamoDB stand-in holds for a code, or null.
     static JsonNode InviteItem(string code)
     {
@@ -50,7 +42,7 @@ public class JoinTests
         Host.Run("OnClickKajiBtn");
         var image = Assert.IsType<AutoImagePopup>(Host.Popup);
         Assert.Same(image.BgTexs[(int)GameManager.eCharactor.Kaji], image.texture.mainTexture);
-        Assert.Equal(GameManager.eCharactor.Kaji, Saved().selected_charactor);
+        Assert.Equal(GameManager.eCharactor.Kaji, Device.Saved().selected_charactor);
         Assert.True(Data.tutorial_clear);
         Host.Run("wait 2.5");
         Assert.IsType<CharaSelectPage>(Host.Page);
@@ -67,7 +59,7 @@ public class JoinTests
         Host.Run("OnPress");
         Assert.IsType<CharaHomePage>(Host.Page);
         Assert.Null(Host.Popup);
-        Assert.Equal(GameManager.eCharactor.Kurosaki, Saved().selected_charactor);
+        Assert.Equal(GameManager.eCharactor.Kurosaki, Device.Saved().selected_charactor);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -100,7 +92,7 @@ public class JoinTests
         Assert.Null(Host.Popup);
         Assert.False(Data.release_kaji_story);
         Soomla.Store.StoreEvents.RaiseMarketPurchaseForTest(ScenarioStoreAssets.MAIN_STORY_1_ITEM_ID);
-        Assert.True(Saved().release_kaji_story);
+        Assert.True(Device.Saved().release_kaji_story);
         Assert.False(Data.release_kaji_another_story_2);
         Host.Frames(2);
         Assert.Equal("ご購入ありがとうございます。データの追加ダウンロードを開始します。", Message);
@@ -127,7 +119,7 @@ public class JoinTests
         string code = OpenInvitePage();
         Assert.Matches("^[A-HJ-NP-Z2-9]{8}$", code);
         Assert.Equal(code, ((InvitePage)Host.Page).InviteCodeLbl.text);
-        Assert.Equal(code, Saved().invite_code);
+        Assert.Equal(code, Device.Saved().invite_code);
         Assert.Equal(0, (int)InviteItem(code)["InputCount"]);
 
         Application.OpenedUrls.Clear();
@@ -191,7 +183,7 @@ public class JoinTests
         Host.Run("type InviteInput " + friend);
         Host.Run("OnClickSubmitButton");
         Assert.IsType<ImagePopup>(Host.Popup);
-        var saved = Saved();
+        var saved = Device.Saved();
         Assert.True(saved.release_kaji_extra_story);
         Assert.True(saved.is_code_inputed);
         Assert.False(saved.release_kuryu_extra_story);
@@ -206,7 +198,7 @@ public class JoinTests
         input.InviteInput.value = friend;
         Host.Run("OnClickSubmitButton");
         Assert.Equal("招待コード入力済です", Message);
-        Assert.False(Saved().release_kuryu_extra_story);
+        Assert.False(Device.Saved().release_kuryu_extra_story);
         Assert.Equal(1, (int)InviteItem(friend)["InputCount"]);
         Assert.Empty(EngineLoop.Errors);
     }
@@ -251,7 +243,7 @@ public class JoinTests
 
         Assert.Equal("main", EngineLoop.SceneName);
         Assert.IsType<StoryEndPopup>(Host.Popup);
-        var saved = Saved();
+        var saved = Device.Saved();
         Assert.Equal(1, saved.kaji_story_index);
         Assert.True(saved.kaji_still_1);
         Assert.False(saved.kaji_still_2);

@@ -13,13 +13,6 @@ public class ScreenTests
 {
     static GameData Data { get { return GameDataManager.GameDatas; } }
 
-    /// <summary>What the save holds now (null if nothing was saved).</summary>
-    static GameData Saved()
-    {
-        string json = PlayerPrefs.GetString("game_data", "");
-        return json == "" ? null : LitJson.JsonMapper.ToObject<GameData>(json);
-    }
-
     static bool Downloaded(string file) { return File.Exists(Path.Combine(Application.persistentDataPath, file)); }
 
     static void Select(Chara chara, Story story, int index)
@@ -90,7 +83,7 @@ public class ScreenTests
         Host.Start();
         Host.Run("OnClickStartBtn");
         WaitFor(() => Host.Page is NameInputPage);
-        Assert.True(Saved().done_dl_first);
+        Assert.True(Device.Saved().done_dl_first);
         Assert.True(Downloaded("a.txt") && Downloaded("b.txt") && Downloaded("scenario/c.txt"));
         Assert.Empty(EngineLoop.Errors);
     }
@@ -107,15 +100,15 @@ public class ScreenTests
         Host.Run("OnClickDecideBtn");
         Assert.Null(Host.Popup);
         Assert.Equal("結花", Data.user_name);
-        Assert.Null(Saved());
+        Assert.Null(Device.Saved());
 
         Host.Run("type LastNameLbl 山田");
         Host.Run("OnClickDecideBtn");
         Assert.IsType<StoryStartPopup>(Host.Popup);
         Assert.Equal(Story.Prologue, Data.selected_story);
         Assert.Equal(1, GameManager.SelectedStoryIndex);
-        Assert.Equal("山田", Saved().user_last_name);
-        Assert.Equal("花子", Saved().user_name);
+        Assert.Equal("山田", Device.Saved().user_last_name);
+        Assert.Equal("花子", Device.Saved().user_name);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -215,7 +208,7 @@ public class ScreenTests
         Host.Run("OnClickCloseBtn");
         Assert.Null(Host.Popup);
         Assert.Equal(AdvUiManager.UiStatus.Default, ui.Status);
-        Assert.Equal(0.9, Saved().text_speed_value);
+        Assert.Equal(0.9, Device.Saved().text_speed_value);
 
         Host.Run("OnClickAdvEndBtn");
         Assert.Equal(AdvUiManager.UiStatus.Confirm, ui.Status);
@@ -238,14 +231,14 @@ public class ScreenTests
         Host.Run("wait 0.1");
         Host.Run("OnPress");
         Assert.IsType<ExtraHomePage>(Host.Page);
-        Assert.Equal(1, Saved().kuryu_extra_story_index);
+        Assert.Equal(1, Device.Saved().kuryu_extra_story_index);
 
         // Main chapter 1 not shared yet: progress and the first still are saved, then the share page.
         Select(Chara.Kaji, Story.Main, 1);
         PopupController.CallPopup(PopupController.ePopup.StoryEndPopup);
         Host.Run("wait 0.1");
-        Assert.Equal(1, Saved().kaji_story_index);
-        Assert.True(Saved().kaji_still_1);
+        Assert.Equal(1, Device.Saved().kaji_story_index);
+        Assert.True(Device.Saved().kaji_still_1);
         Host.Run("OnPress");
         Assert.IsType<SnsSharePage>(Host.Page);
 
@@ -290,7 +283,7 @@ public class ScreenTests
         Host.Run("wait 0.2");
         var image = Assert.IsType<ImagePopup>(Host.Popup);
         Assert.Same(image.BgTexs[1], image.texture.mainTexture);
-        Assert.True(Saved().release_kaji_extra_story);
+        Assert.True(Device.Saved().release_kaji_extra_story);
         Assert.False(Data.release_kuryu_extra_story);
         Assert.Empty(EngineLoop.Errors);
     }
@@ -402,7 +395,7 @@ public class ScreenTests
 
         Host.Run("OnClickReturnBtn");
         Assert.IsType<MainPage>(Host.Page);
-        var saved = Saved();
+        var saved = Device.Saved();
         Assert.True(saved.bgm_mute && saved.release_kaji_story && saved.done_dl_kaji_story);
         Assert.Equal(0.3, saved.bgm_volume);
         Assert.Empty(EngineLoop.Errors);
@@ -427,7 +420,7 @@ public class ScreenTests
         Online(true);
         Assert.Contains("url: https://twitter.com/intent/tweet?text=", Host.Run("OnClickTwitterBtn"));
         Assert.Null(Host.Popup);
-        Assert.True(Saved().kaji_share);
+        Assert.True(Device.Saved().kaji_share);
         Assert.False(Data.kuryu_share);
         Assert.Empty(EngineLoop.Errors);
     }
@@ -496,7 +489,7 @@ public class ScreenTests
         Assert.False(Data.release_kurosaki_extra_story);
         Host.Run("OnClickCloseBtn");
         Assert.Null(Host.Popup);
-        var saved = Saved();
+        var saved = Device.Saved();
         Assert.True(saved.release_kaji_extra_story && saved.release_kuryu_extra_story);
         Assert.False(saved.release_kurosaki_extra_story);
         Assert.Empty(EngineLoop.Errors);
@@ -523,7 +516,7 @@ public class ScreenTests
         Assert.IsType<MessagePopup>(Host.Popup);
         Host.Run("OnClickCloseBtn");
         WaitFor(() => Host.Popup is MessagePopup);
-        Assert.True(Saved().done_dl_kaji_story);
+        Assert.True(Device.Saved().done_dl_kaji_story);
         Assert.True(Downloaded("story.txt"));
         Host.Run("OnClickCloseBtn");
         Assert.IsType<CharaHomePage>(Host.Page);
@@ -537,7 +530,7 @@ public class ScreenTests
         Assert.IsType<MessagePopup>(Host.Popup);
         Host.Run("OnClickCloseBtn");
         WaitFor(() => Host.Popup is MessagePopup);
-        Assert.True(Saved().done_dl_kaji_another_story_1);
+        Assert.True(Device.Saved().done_dl_kaji_another_story_1);
         Assert.True(Downloaded("another1.txt"));
         Host.Run("OnClickCloseBtn");
         Assert.IsType<CharaHomePage>(Host.Page);

@@ -17,6 +17,7 @@ public static class Host
     public const float FrameTime = 1f / 30f;
     static bool s_registered;
     static int s_urlsShown;
+    static int s_callsShown;
 
     public static void Main()
     {
@@ -35,6 +36,7 @@ public static class Host
     {
         if (!s_registered) { Scenes.Register(); s_registered = true; }
         s_urlsShown = Application.OpenedUrls.Count;
+        s_callsShown = AndroidJavaObject.Calls.Count;
         EngineLoop.LoadScene("main");
         Frames(2);
         return Screen();
@@ -115,6 +117,8 @@ public static class Host
                 .FirstOrDefault(m => m.Name == method && m.GetParameters().Length <= 1 && m.DeclaringType.Assembly != typeof(MonoBehaviour).Assembly);
             if (mi == null) continue;
             var ps = mi.GetParameters();
+            string refusal = Refusal(target, method, ps);
+            if (refusal != null) return refusal;
             object[] args = new object[ps.Length];
             if (ps.Length == 1)
             {
@@ -142,6 +146,27 @@ public static class Host
         return "nothing on screen has " + method;
     }
 
+    // A page's or popup's OnClick<Name> is wired to its button object <Name> (or <Name>Obj); NGUI sends no click while that button is hidden or disabled.
+    static string Refusal(MonoBehaviour target, string method, ParameterInfo[] ps)
+    {
+        if (!(target is TorsatoBasePage || target is TorsatoBasePopup) || !method.StartsWith("OnClick") || ps.Any(p => p.ParameterType == typeof(GameObject))) return null;
+        string name = method == "OnClickPremiumEndBtn" ? "ExtraEndBtn" : method.Substring(7);
+        var button = Descendants(target.gameObject).FirstOrDefault(go => go && (go.name == name || go.name == name + "Obj"));
+        if (button == null) return null;
+        if (!button.activeInHierarchy) return "refused: " + button.name + " is hidden";
+        var ui = button.GetComponent<UIButton>();
+        return ui != null && !ui.enabled ? "refused: " + button.name + " is locked" : null;
+    }
+
+    static IEnumerable<GameObject> Descendants(GameObject root)
+    {
+        foreach (Transform child in root.transform)
+        {
+            yield return child.gameObject;
+            foreach (var go in Descendants(child.gameObject)) yield return go;
+        }
+    }
+
     static string Type(string field, string text)
     {
         foreach (var go in EngineLoop.AllActive().Where(g => g.name == field))
@@ -154,7 +179,15 @@ public static class Host
         return "no input " + field;
     }
 
-    /// <summary>The scene, the page and popup on screen, their texts, and the URLs opened since the last line.</summary>
+    // A bridge call with its text arguments; an object argument shows as the call that made it.
+    static string Java(AndroidJavaObject call)
+    {
+        if (call.Method == null) return call.ClassName;
+        var args = call.Args.Where(a => a is string || a is AndroidJavaObject).Select(a => a is string text ? "\"" + text + "\"" : Java((AndroidJavaObject)a));
+        return call.Method + "(" + string.Join(", ", args) + ")";
+    }
+
+    /// <summary>The scene, the page and popup on screen, the story state, their texts, art and bars, the BGM, and the URLs and Android calls since the last line.</summary>
     public static string Screen()
     {
         var sb = new StringBuilder();
@@ -162,14 +195,33 @@ public static class Host
         if (Page) sb.Append(" page: " + Page.GetType().Name);
         if (Popup) sb.Append(" popup: " + Popup.GetType().Name);
         var engine = UnityEngine.Object.FindObjectOfType<AdvEngine>();
-        if (engine) sb.Append(" story: " + engine.Page.Text + (engine.IsEndScenario ? " (end)" : engine.Page.IsWaitPage ? " (waiting)" : ""));
+        if (engine)
+        {
+            sb.Append(" story: " + engine.Page.Text + (engine.IsEndScenario ? " (end)" : engine.Page.IsWaitPage ? " (waiting)" : ""));
+            sb.Append(" | scenario " + (engine.ScenarioData != null ? string.Join(",", engine.ScenarioData.Select(d => d.name)) : "none"));
+            sb.Append(", name " + engine.Param.GetParameter("name") + ", last_name " + engine.Param.GetParameter("last_name"));
+            sb.Append(", skip " + engine.Config.IsSkip + ", auto " + engine.Config.IsAutoBrPage + (engine.UiManager ? ", ui " + engine.UiManager.Status : ""));
+        }
         sb.AppendLine();
         foreach (var go in EngineLoop.AllActive())
         {
-            foreach (var label in go.GetComponents().OfType<UILabel>()) if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("  " + go.name + ": " + label.text);
-            foreach (var input in go.GetComponents().OfType<UIInput>()) sb.AppendLine("  " + go.name + " = " + input.value);
+            string name = go.name == "Texture" && go.transform.parent != null ? go.transform.parent.name + "/Texture" : go.name;
+            foreach (var label in go.GetComponents().OfType<UILabel>()) if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("  " + name + ": " + label.text);
+            foreach (var input in go.GetComponents().OfType<UIInput>()) sb.AppendLine("  " + name + " = " + input.value);
+            foreach (var tex in go.GetComponents().OfType<UITexture>())
+                if (tex.enabled && tex.mainTexture) sb.AppendLine("  " + name + " art: " + tex.mainTexture.name + (tex.color.Equals(Color.gray) ? " (grey)" : ""));
+            foreach (var bar in go.GetComponents().OfType<UIProgressBar>()) sb.AppendLine("  " + name + " bar: " + bar.value.ToString("0.00", CultureInfo.InvariantCulture));
+            foreach (var sound in go.GetComponents().OfType<Torsato.Lib.SoundManager>())
+            {
+                var bgm = (AudioSource)typeof(Torsato.Lib.SoundManager).GetField("m_pBgm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+                if (bgm && bgm.isPlaying) sb.AppendLine("  bgm: " + bgm.clip.name + " at " + bgm.volume.ToString("0.00", CultureInfo.InvariantCulture));
+            }
         }
         foreach (var text in GUI.Buttons) sb.AppendLine("  gui: " + text);
+        lock (AndroidJavaObject.Calls)
+        {
+            for (; s_callsShown < AndroidJavaObject.Calls.Count; s_callsShown++) sb.AppendLine("  android: " + Java(AndroidJavaObject.Calls[s_callsShown]));
+        }
         lock (Application.OpenedUrls)
         {
             for (; s_urlsShown < Application.OpenedUrls.Count; s_urlsShown++) sb.AppendLine("  url: " + Application.OpenedUrls[s_urlsShown]);

@@ -29,7 +29,7 @@ namespace Utage
 		public bool IsEndScenario { get { return isEndScenario; } }
 
 		internal AdvSettingDataManager SettingData { get; private set; }
-		internal AdvScenarioDataExported[] ScenarioData { get; private set; }
+		public AdvScenarioDataExported[] ScenarioData { get; private set; }
 		internal string RootDirName { get; private set; }
 
 		internal void BootFromExportData(AdvSettingDataManager setting, AdvScenarioDataExported[] scenarios, string rootDirName)

@@ -117,7 +117,8 @@ public static class Host
                 .FirstOrDefault(m => m.Name == method && m.GetParameters().Length <= 1 && m.DeclaringType.Assembly != typeof(MonoBehaviour).Assembly);
             if (mi == null) continue;
             var ps = mi.GetParameters();
-            string refusal = Refusal(target, method, ps);
+            var wired = WiredButton(target, method, ps);
+            string refusal = wired != null ? Refused(wired) : null;
             if (refusal != null) return refusal;
             object[] args = new object[ps.Length];
             if (ps.Length == 1)
@@ -127,8 +128,8 @@ public static class Host
                 {
                     var button = EngineLoop.AllActive().FirstOrDefault(go => go.name == arg);
                     if (button == null) return "no button " + arg;
-                    var ui = button.GetComponent<UIButton>();
-                    if (ui != null && !ui.enabled) return "refused: " + arg + " is locked";
+                    refusal = Refused(button);
+                    if (refusal != null) return refusal;
                     args[0] = button;
                 }
                 else if (typeof(BaseEventData).IsAssignableFrom(pt)) args[0] = new PointerEventData();
@@ -146,13 +147,17 @@ public static class Host
         return "nothing on screen has " + method;
     }
 
-    // A page's or popup's OnClick<Name> is wired to its button object <Name> (or <Name>Obj); NGUI sends no click while that button is hidden or disabled.
-    static string Refusal(MonoBehaviour target, string method, ParameterInfo[] ps)
+    // A page's or popup's OnClick<Name> is wired to its button object <Name> (or <Name>Obj).
+    static GameObject WiredButton(MonoBehaviour target, string method, ParameterInfo[] ps)
     {
         if (!(target is TorsatoBasePage || target is TorsatoBasePopup) || !method.StartsWith("OnClick") || ps.Any(p => p.ParameterType == typeof(GameObject))) return null;
         string name = method == "OnClickPremiumEndBtn" ? "ExtraEndBtn" : method.Substring(7);
-        var button = Descendants(target.gameObject).FirstOrDefault(go => go && (go.name == name || go.name == name + "Obj"));
-        if (button == null) return null;
+        return Descendants(target.gameObject).FirstOrDefault(go => go && (go.name == name || go.name == name + "Obj"));
+    }
+
+    // NGUI sends no click to a hidden or disabled button.
+    static string Refused(GameObject button)
+    {
         if (!button.activeInHierarchy) return "refused: " + button.name + " is hidden";
         var ui = button.GetComponent<UIButton>();
         return ui != null && !ui.enabled ? "refused: " + button.name + " is locked" : null;

@@ -53,8 +53,8 @@ public static class Scenes
         var popups = new GameObject("PopupController").AddComponent<ForwardPopupController>();
         popups.SoundManager = new GameObject("SoundManager").AddComponent<SoundManager>();
 
+        // The boot's engine field is left empty: its Engine property finds the engine in the scene.
         var boot = new GameObject("UtageUguiBoot").AddComponent<UtageUguiBoot>();
-        Set(boot, "engine", engine);
         boot.fadeTextureStream = new GameObject("FadePanel").AddComponent<UguiFadeTextureStream>();
         boot.title = new GameObject("Title").AddComponent<UtageUguiTitle>();
         boot.title.Engine = engine;

@@ -15,6 +15,7 @@ public class DBModel : MonoBehaviour {
 	}
     public IEnumerator GetInviteData(Action<InviteCondition> callback) {
 		if (isRunning) {
+			callback(null);
 			yield break;
 		}
 		isRunning = true;
@@ -38,6 +39,7 @@ public class DBModel : MonoBehaviour {
     // dynamoDBに登録するinvite_codeにはAppId_がprefixで付与
     public IEnumerator GetInviteData(string invite_code, Action<InviteCondition> callback) {
 		if (isRunning) {
+			callback(null);
 			yield break;
 		}
 		isRunning = true;
@@ -55,6 +57,7 @@ public class DBModel : MonoBehaviour {
     }
     public IEnumerator ValidateInviteCode(string invite_code, Action<bool> callback) {
 		if (isRunning) {
+			callback(false);
 			yield break;
 		}
 		isRunning = true;
@@ -66,7 +69,8 @@ public class DBModel : MonoBehaviour {
 				return;
 		}));
 
-        callback(ic == null);
+        // 照会に失敗したときは未使用と言えない
+        callback(ic == null && !dbclient.isError);
 		isRunning = false;
     }
 

@@ -7,6 +7,8 @@ public class DynamoDBClient {
     private AmazonDynamoDBClient client;
     private DynamoDBContext context;
     public bool isRunning = false;
+    // 直近の読み込みが失敗したか(見つからないのとは別)
+    public bool isError = false;
 
     private DynamoDBClient() {
         var rt = ResourceText.Instance;
@@ -17,7 +19,7 @@ public class DynamoDBClient {
         var config = new DynamoDBContextConfig();
         config.IgnoreNullValues = true;
         client = new AmazonDynamoDBClient(access_key, secret_key, Amazon.RegionEndpoint.GetBySystemName(regionend));
-        context = new DynamoDBContext(client);
+        context = new DynamoDBContext(client, config);
     }
 
     static DynamoDBClient _instance = null;
@@ -38,6 +40,7 @@ public class DynamoDBClient {
 		}
         isRunning = true;
 		context.LoadAsync<T>(code, (res) => {
+				isError = res.Exception != null;
 				if (res.Exception != null) {
 				}else {
                     ret = res.Result;

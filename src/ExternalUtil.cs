@@ -61,7 +61,7 @@ public class ExternalUtil : MonoBehaviour
 		{
             // The body holds an invite code and URL, so both parts are escaped with
             // EscapeDataString to keep '&' and '=' from splitting the query.
-            Application.OpenURL("mailto:address?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(body));
+            Application.OpenURL("mailto:?subject=" + Uri.EscapeDataString(subject) + "&body=" + Uri.EscapeDataString(body));
 		}
 		// ツイート
 		else if (connectType == ExternalConnectType.TWITTER)
@@ -69,12 +69,12 @@ public class ExternalUtil : MonoBehaviour
             // Twitter uses its own localized template instead of the mail body built above.
             body = string.Format(rt.LanguageText.InviteShareBody, Util.GetInviteCode(false, string.Empty), url);
 			UnityEngine.Application.OpenURL("https://twitter.com/intent/tweet?text="
-                + Uri.EscapeUriString(body));
+                + Uri.EscapeDataString(body));
 		}
 		// フェイスブックシェア
 		else if (connectType == ExternalConnectType.FACEBOOK)
 		{
-			string url_e    = Uri.EscapeUriString(url);
+			string url_e    = Uri.EscapeDataString(url);
 			UnityEngine.Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u="+url_e);
 		}
 
@@ -102,7 +102,7 @@ public class ExternalUtil : MonoBehaviour
 			// The incentive is granted when the share page opens, before and regardless of whether
 			// the user posts.
 			Util.AddInsentive(Util.InsentiveType.Tweet);
-            body = Uri.EscapeUriString(body);
+            body = Uri.EscapeDataString(body);
             UnityEngine.Application.OpenURL("https://twitter.com/intent/tweet?text="+body);
         }
         // フェイスブックシェア
@@ -110,7 +110,7 @@ public class ExternalUtil : MonoBehaviour
         {
 			// Facebook shares grant the Tweet incentive type as well.
 			Util.AddInsentive(Util.InsentiveType.Tweet);
-            string url_e    =  Uri.EscapeUriString(url);
+            string url_e    =  Uri.EscapeDataString(url);
             UnityEngine.Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u="+url_e);
         }
 

@@ -26,6 +26,12 @@ public class InvitePage : TorsatoBasePage
             {
                 code = createInviteCode();
                 yield return StartCoroutine(model.ValidateInviteCode(code, (ret) => unused = ret));
+                // 照会に失敗したら発行しない
+                if (DynamoDBClient.Instance.isError)
+                {
+                    InviteCodeLbl.text = Util.GetInviteCode(false);
+                    yield break;
+                }
             }
 
             InviteCondition ic = new InviteCondition();

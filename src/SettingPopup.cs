@@ -133,13 +133,13 @@ public class SettingPopup : TorsatoBasePopup
 		if (m_pSoundMng != null)
         {
 			// The sound manager gets the unrounded slider value; GameData and AdvConfig get the
-			// rounded one.
-			m_pSoundMng.SetBgmVolume(val);
+			// rounded one. While muted the level is only saved, and the output stays at 0.
+			m_pSoundMng.SetBgmVolume((m_pGameData.bgm_mute) ? 0.0f : val);
 		}
 		if (m_pAdvConfig != null)
 		{
 			// The BGM slider also drives ambience volume.
-			m_pAdvConfig.BgmVolume = m_pAdvConfig.AmbienceVolume = (float)v;
+			m_pAdvConfig.BgmVolume = m_pAdvConfig.AmbienceVolume = (m_pGameData.bgm_mute) ? 0.0f : (float)v;
 		}
 	}
 
@@ -150,12 +150,12 @@ public class SettingPopup : TorsatoBasePopup
 		m_pGameData.se_voluem = v;
 		if (m_pSoundMng != null)
         {
-			m_pSoundMng.SetSeVolume(val);
+			m_pSoundMng.SetSeVolume((m_pGameData.se_mute) ? 0.0f : val);
 		}
 		if (m_pAdvConfig != null)
 		{
 			// The SE slider also drives voice volume.
-			m_pAdvConfig.SeVolume = m_pAdvConfig.VoiceVolume = (float)v;
+			m_pAdvConfig.SeVolume = m_pAdvConfig.VoiceVolume = (m_pGameData.se_mute) ? 0.0f : (float)v;
 		}
 	}
 

@@ -17,7 +17,11 @@ public class StorageClient : MonoBehaviour {
     AmazonS3Client client;
     AmazonS3Config config;
 
-    public bool isRunning { get; private set; }
+    // Read in wait loops on other threads, so it is kept in a volatile field.
+    volatile bool running;
+    public bool isRunning { get { return running; } private set { running = value; } }
+    // True when the last listing or file download failed.
+    public bool isError { get; private set; }
 
     /// <summary>
     /// If creating the client throws, the error is only logged and client stays null, so the calls
@@ -69,6 +73,7 @@ public class StorageClient : MonoBehaviour {
                     }
                 }
             }
+            isError = responseObj.Exception != null;
             isRunning = false;
         });
         while (isRunning) {
@@ -156,11 +161,15 @@ public class StorageClient : MonoBehaviour {
                     byte[] _buff = new byte[1000];
                     int fileSize = 0;
                     int readSize = 0;
+                    // The decoder keeps a character split across two reads until its last bytes arrive.
+                    Decoder decoder = Encoding.UTF8.GetDecoder();
+                    char[] _chars = new char[Encoding.UTF8.GetMaxCharCount(_buff.Length)];
 
                     while ((readSize = response.ResponseStream.Read(_buff, 0, _buff.Length)) > 0) {
-                        ret = ret + Encoding.UTF8.GetString(_buff, 0, readSize);
+                        ret = ret + new string(_chars, 0, decoder.GetChars(_buff, 0, readSize, _chars, 0));
                         fileSize = fileSize + readSize;
                     }
+                    response.ResponseStream.Dispose();
                     Debug.Log("fileSize:" + fileSize);
                 }
             }
@@ -179,6 +188,7 @@ public class StorageClient : MonoBehaviour {
         if (e.Error != null) {
             Debug.LogError(e.Error.Message);
         }
+        isError = e.Error != null;
         // Cleared on both success and failure so the next download can start.
         isRunning = false;
     }

@@ -11,7 +11,7 @@ public class StorageManager : MonoBehaviour
 {
     private StorageClient storageClient;
 
-    public StorageManager()
+    void Awake()
     {
         if (storageClient == null)
         {
@@ -19,11 +19,12 @@ public class StorageManager : MonoBehaviour
         }
 
         rt = ResourceText.Instance;
+        baseDir = Application.persistentDataPath;
     }
 
     private ResourceText rt;
 
-    private string baseDir = Application.persistentDataPath;
+    private string baseDir;
     private KeyValuePair<int, int> prog = new KeyValuePair<int,int>();
 
     #region 外部アクセス
@@ -75,7 +76,8 @@ public class StorageManager : MonoBehaviour
         var bn = rt.ExternalConnect.S3BucketName;
         var dir = "release/firstdownload/";
 
-        Download(bn, dir);
+        // A failed listing or file leaves the flag off, so the next start downloads again.
+        if (!Download(bn, dir)) return;
 
         // This runs only after Download returns, because Download waits for each file in turn.
         GameDataManager.GameDatas.done_dl_first = true;
@@ -145,10 +147,10 @@ public class StorageManager : MonoBehaviour
                 return;
         }
         Debug.Log(dir);
-        Download(bn, dir);
+        if (!Download(bn, dir)) return;
 
         // Each character and story pair has its own done_dl field, and these are set only after
-        // Download has returned.
+        // Download has returned without a failure.
         switch (chara)
         {
             case GameManager.eCharactor.Kaji:
@@ -272,9 +274,11 @@ public class StorageManager : MonoBehaviour
                     default:
                         continue;
                 }
-                Download(bn, dir);
-                // The flag is written by reflection onto the data object passed in.
-                DDFlg.SetValue(data, true);
+                if (Download(bn, dir))
+                {
+                    // The flag is written by reflection onto the data object passed in.
+                    DDFlg.SetValue(data, true);
+                }
             }
         }
         GameDataManager.SaveEnd = null;
@@ -290,28 +294,34 @@ public class StorageManager : MonoBehaviour
         var version = string.Empty;
         
         version = storageClient.DownloadText(bn, "release/version.xml");
-        // This waits one frame at a time. If the text stays null or empty, the coroutine never
-        // finishes and needUpdate is never called.
+        // DownloadText returns an empty string when the download fails: no update is reported.
         while (true)
         {
-            if (!string.IsNullOrEmpty(version)) break;
+            if (!string.IsNullOrEmpty(version) || !storageClient.isRunning) break;
             yield return null;
+        }
+        if (string.IsNullOrEmpty(version))
+        {
+            needUpdate(false);
+            yield break;
         }
 
         var currntVers = Util.ConvertVersionStringForCompare(currentVersion);
         var updtVers = Util.ConvertVersionStringForCompare(version);
 
-        // いずれかが現状バージョンより大きければ対象あり
-        for (var i = 0; i < currntVers.Length; i++)
+        // 先頭から比べて最初に違う桁が現状バージョンより大きければ対象あり(ない桁は0)
+        for (var i = 0; i < currntVers.Length || i < updtVers.Length; i++)
         {
-            if (currntVers[i] < updtVers[i])
+            var currnt = (i < currntVers.Length) ? currntVers[i] : 0;
+            var updt = (i < updtVers.Length) ? updtVers[i] : 0;
+            if (currnt != updt)
             {
-                ret = true;
+                ret = currnt < updt;
                 break;
             }
         }
 
-        // The callback is called once with the result, and only after the server text has arrived.
+        // The callback is called once with the result, after the server text has arrived or failed.
         needUpdate(ret);
     }
 
@@ -335,13 +345,15 @@ public class StorageManager : MonoBehaviour
     /// s3Keyを指定して、keyがディレクトリならディレクトリを作る
     /// keyがファイルならダウンロード
     /// </summary>
-    private void Download(string bucketName, string dir)
+    /// <returns>一覧もファイルもすべて取得できたか</returns>
+    private bool Download(string bucketName, string dir)
     {
         var objList = new Dictionary<string, long>();
 
         // 全体ディレクトリ取得するまでもやらしといてください
         objList = storageClient.GetObjectKeyList(bucketName, dir);
         while (objList == null) continue;
+        var ok = !storageClient.isError;
 
         // ディレクトリは手書きでやるか、現状列挙で
         var bufCount = objList.Count;
@@ -374,12 +386,14 @@ public class StorageManager : MonoBehaviour
 
                     // ダウンロード終了まで待機
                     while (storageClient.isRunning) continue;
+                    ok = ok && !storageClient.isError;
                 }
                 // Folders and files both advance the count.
                 cnt++;
                 prog = new KeyValuePair<int, int>(bufCount + 1, cnt);
             }
         }
+        return ok;
     }
     #endregion
 }

@@ -589,14 +589,14 @@ public class UtageUguiBoot : UguiView
         // is still passed to InitOnCreate.
         if( m_pCurStoryDatas != null )
         {
-            // This reads the engine field directly, not the Engine property. It gets the
-            // serialized reference, or the instance found earlier if Engine has already been read.
-            AdvEngineStarterCom.InitOnCreate( engine , m_pCurStorySettingData , m_pCurStoryDatas , "Story" );
+            // The Engine property gives the serialized reference, or finds the engine in the scene
+            // when the field was left empty.
+            AdvEngineStarterCom.InitOnCreate( Engine , m_pCurStorySettingData , m_pCurStoryDatas , "Story" );
 
             // The start label is overridden only when scenario data was found, and only after
             // InitOnCreate has run.
             if( SheetLabelName != string.Empty )
-                engine.StartScenarioLabel = SheetLabelName;
+                Engine.StartScenarioLabel = SheetLabelName;
         }
 
         // Runs whether or not a story was selected.

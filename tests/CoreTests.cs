@@ -24,6 +24,21 @@ public class CoreTests
         GameDataManager.SetStoryReadEnd();
     }
 
+    // Runs with the S3 stand-in over another folder that holds the bucket's files; the CloudFront stand-in still serves the sample bucket.
+    static void WithBucket(string[] keys, Action run)
+    {
+        string root = Device.NewFolder("s3");
+        foreach (var key in keys)
+        {
+            string file = Path.Combine(root, "app001-assets", key);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            if (!key.EndsWith("/")) File.WriteAllText(file, key);
+        }
+        Environment.SetEnvironmentVariable("AWS_STUB_S3_ROOT", root);
+        try { run(); }
+        finally { Environment.SetEnvironmentVariable("AWS_STUB_S3_ROOT", null); }
+    }
+
     // Steps frames until the callback has answered, for at most 100 frames.
     static T Await<T>(Func<Action<T>, System.Collections.IEnumerator> start, MonoBehaviour owner)
     {
@@ -200,6 +215,13 @@ public class CoreTests
         AssertCopied("release/firstdownload/scenario/c.txt", Path.Combine("scenario", "c.txt"));
         Assert.True(Data.done_dl_first);
         Assert.Equal(new KeyValuePair<int, int>(6, 6), sm.Progress);
+
+        // A file that CloudFront can't give leaves the download to be done again.
+        Device.Fresh();
+        sm = new GameObject("x").AddComponent<StorageManager>();
+        WithBucket(new[] { "release/firstdownload/a.txt", "release/firstdownload/missing.txt" }, sm.DownloadOnInstall);
+        AssertCopied("release/firstdownload/a.txt", "a.txt");
+        Assert.False(Data.done_dl_first);
     }
 
     [Fact]
@@ -251,6 +273,11 @@ public class CoreTests
         var sm = new GameObject("x").AddComponent<StorageManager>();
         Assert.True(Await<bool>(cb => sm.ValidateUpdate("1.0.0", cb), sm));
         Assert.False(Await<bool>(cb => sm.ValidateUpdate("1.0.1", cb), sm));
+        Assert.False(Await<bool>(cb => sm.ValidateUpdate("2.0.0", cb), sm));
+        Assert.True(Await<bool>(cb => sm.ValidateUpdate("1.0", cb), sm));
+
+        // No version text on the server: the answer is no update.
+        WithBucket(new[] { "release/" }, () => Assert.False(Await<bool>(cb => sm.ValidateUpdate("1.0.0", cb), sm)));
     }
 
     [Fact]
@@ -271,10 +298,17 @@ public class CoreTests
         Data.invite_code = code;
         var own = Await<InviteCondition>(cb => db.GetInviteData(cb), db);
         Assert.Equal("app001_" + code, own.InviteCode);
+
+        // A lookup that fails does not make a code unused.
+        string table = Path.Combine(Environment.GetEnvironmentVariable("AWS_STUB_DYNAMODB_ROOT"), "InviteCondition.json");
+        string items = File.ReadAllText(table);
+        File.WriteAllText(table, "{");
+        try { Assert.False(Await<bool>(cb => db.ValidateInviteCode("unknown1", cb), db)); }
+        finally { File.WriteAllText(table, items); }
     }
 
     [Fact]
-    public void DBModel_NoOwnCode_GivesNull_BusyModelDropsSecondCall()
+    public void DBModel_NoOwnCode_GivesNull_BusyModelAnswersSecondCallAtOnce()
     {
         Device.Fresh();
         var db = new GameObject("x").AddComponent<DBModel>();
@@ -285,11 +319,11 @@ public class CoreTests
         Assert.Null(got);
         Assert.False(db.isRunning);
 
-        // While one lookup waits for its frame, a second call ends without answering.
+        // While one lookup waits for its frame, a second call answers "not usable" at once.
         int answers = 0;
-        db.StartCoroutine(db.ValidateInviteCode("busy1", r => answers++));
-        db.StartCoroutine(db.ValidateInviteCode("busy2", r => answers += 10));
+        db.StartCoroutine(db.ValidateInviteCode("busy1", r => answers += r ? 1 : 0));
+        db.StartCoroutine(db.ValidateInviteCode("busy2", r => answers += r ? 100 : 10));
         for (int i = 0; i < 5; i++) EngineLoop.Step(1 / 30f);
-        Assert.Equal(1, answers);
+        Assert.Equal(11, answers);
     }
 }

@@ -129,7 +129,7 @@ public class JoinTests
         Assert.Equal(3, Application.OpenedUrls.Count);
         Assert.StartsWith("https://twitter.com/intent/tweet?text=", Application.OpenedUrls[0]);
         Assert.Contains(code, Application.OpenedUrls[0]);
-        Assert.Equal("https://www.facebook.com/sharer/sharer.php?u=https://store.example/app001", Application.OpenedUrls[1]);
+        Assert.Equal("https://www.facebook.com/sharer/sharer.php?u=https%3A%2F%2Fstore.example%2Fapp001", Application.OpenedUrls[1]);
         Assert.StartsWith("mailto:", Application.OpenedUrls[2]);
         Assert.Contains(code, Application.OpenedUrls[2]);
 

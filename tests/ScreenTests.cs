@@ -370,6 +370,9 @@ public class ScreenTests
         Host.Run("OnClickToggleBgm");
         Assert.True(Data.bgm_mute);
         Assert.Equal(0f, bgm.volume);
+        Host.Run("OnChangeBgmValue 0.4");
+        Assert.Equal(0.4, Data.bgm_volume);
+        Assert.Equal(0f, bgm.volume);
 
         Host.Run("OnClickNameInputBtn");
         Assert.IsType<NameInputPopup>(Host.Popup);
@@ -397,7 +400,7 @@ public class ScreenTests
         Assert.IsType<MainPage>(Host.Page);
         var saved = Device.Saved();
         Assert.True(saved.bgm_mute && saved.release_kaji_story && saved.done_dl_kaji_story);
-        Assert.Equal(0.3, saved.bgm_volume);
+        Assert.Equal(0.4, saved.bgm_volume);
         Assert.Empty(EngineLoop.Errors);
     }
 

@@ -114,13 +114,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        // The component is attached before its constructor runs, so constructors may use gameObject.
+        // As in Unity, gameObject is not set while the constructor runs; it is from Awake on.
         public Component AddComponent(Type type)
         {
             var c = (Component)RuntimeHelpers.GetUninitializedObject(type);
+            type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(c, null);
             c.m_gameObject = this;
             m_components.Add(c);
-            type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(c, null);
             if (c is MonoBehaviour mb && EngineLoop.CanAwake(this)) EngineLoop.Awake(mb);
             return c;
         }

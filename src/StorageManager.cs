@@ -295,15 +295,15 @@ public class StorageManager : MonoBehaviour
         
         version = storageClient.DownloadText(bn, "release/version.xml");
         // DownloadText returns an empty string when the download fails: no update is reported.
-        while (true)
-        {
-            if (!string.IsNullOrEmpty(version) || !storageClient.isRunning) break;
-            yield return null;
-        }
         if (string.IsNullOrEmpty(version))
         {
             needUpdate(false);
             yield break;
+        }
+        while (true)
+        {
+            if (!string.IsNullOrEmpty(version)) break;
+            yield return null;
         }
 
         var currntVers = Util.ConvertVersionStringForCompare(currentVersion);

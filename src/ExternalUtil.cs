@@ -142,7 +142,7 @@ public class ExternalUtil : MonoBehaviour
 		
 		// A hash of the device id stands in for the raw identifier in the subject and body.
 		string userId    = Util.GetHashCode(SystemInfo.deviceUniqueIdentifier);
-		string subject   = rt.LanguageText.ContectSubject+"["+userId+"]";
+		string subject   = rt.LanguageText.ContactSubject+"["+userId+"]";
 		string body      = rt.LanguageText.ContactBody+"userId:"+userId+" useragent:"
                            +SystemInfo.operatingSystem;
 		string send_to   = rt.LanguageText.ContactTo;

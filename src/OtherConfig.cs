@@ -157,12 +157,8 @@ public class LanguageTextConfig
     [XmlElement("GPUrl")]
     public string GPUrl { get; set; }
 
-    /// <summary>
-    /// The XML element must be named ContactSubject, even though the property is spelled
-    /// ContectSubject.
-    /// </summary>
     [XmlElement("ContactSubject")]
-    public string ContectSubject { get; set; }
+    public string ContactSubject { get; set; }
 
     [XmlElement("ContactBody")]
     public string ContactBody { get; set; }

@@ -9,11 +9,11 @@ public class SnsSharePage : TorsatoBasePage {
 
     private void Awake()
     {
-        int tContinueNum = (int)GameDataManager.GameDatas.selected_charactor;
+        int tCharaNum = (int)GameDataManager.GameDatas.selected_charactor;
 
         // selected_charactor is treated as 1-based, so value 1 uses CharaTexs[0]; it must be
         // between 1 and CharaTexs.Length.
-        BgImg.mainTexture = CharaTexs[tContinueNum - 1];   
+        BgImg.mainTexture = CharaTexs[tCharaNum - 1];   
     }
 
     /// <summary>

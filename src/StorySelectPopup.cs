@@ -16,7 +16,7 @@ public class StorySelectPopup : TorsatoBasePopup
 	public UITexture NormalEndBtnTex;
 	public UITexture HappyEndBtnTex;
 
-	UIButton[] m_pStroyBtns = null;
+	UIButton[] m_pStoryBtns = null;
 	UIButton m_pNormalEndBtn;
 	UIButton m_pHappyEndBtn;
 	ChangeTexture m_pNormalEndBtnCT;
@@ -35,15 +35,15 @@ public class StorySelectPopup : TorsatoBasePopup
 		}
 
 		int storyBtnLen = StoryBtns.Length;
-		m_pStroyBtns = new UIButton[ storyBtnLen ];
+		m_pStoryBtns = new UIButton[ storyBtnLen ];
 		for( int i = 0; i < storyBtnLen; ++i )
 		{
-			m_pStroyBtns[i] = StoryBtns[i].GetComponent<UIButton>();
+			m_pStoryBtns[i] = StoryBtns[i].GetComponent<UIButton>();
 			// Buttons before readIndex are finished and get a read mark. The one at readIndex is
 			// the next playable chapter, and later ones are locked.
 			if( i < readIndex )
 			{
-				GameObject readMarkObj = (GameObject)NGUITools.AddChild( StoryBtns[ i ], ReadMarkObj );
+				GameObject readMarkObj = NGUITools.AddChild( StoryBtns[ i ], ReadMarkObj );
 				// Copies the template's offset so every mark sits at the same spot on its button.
 				readMarkObj.transform.localPosition = ReadMarkObj.transform.localPosition;
 			}
@@ -57,8 +57,8 @@ public class StorySelectPopup : TorsatoBasePopup
 				// StoryBtns.
 				StoryBtns[i].transform.FindChild("Texture").GetComponent<UITexture>().mainTexture = UnReleseBtnImgs[i];
 				StoryBtns[i].transform.FindChild("Texture").GetComponent<UITexture>().color = Color.gray;
-				m_pStroyBtns[ i ].enabled = false;
-				m_pStroyBtns[i].GetComponent<ChangeTexture>().enabled = false;
+				m_pStoryBtns[ i ].enabled = false;
+				m_pStoryBtns[i].GetComponent<ChangeTexture>().enabled = false;
 			}
 		}
 

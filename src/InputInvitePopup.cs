@@ -58,7 +58,7 @@ public class InputInvitePopup : TorsatoBasePopup {
 		yield return StartCoroutine(m.GetInviteData(InviteInput.value,(InviteCondition ret) => ic = ret));
 		Debug.Log(ic);
 		
-		if (ic == null || ic == null){
+		if (ic == null){
 			errorMessage = "不正な招待コードです";
 		}else{
 			// invite_condition更新

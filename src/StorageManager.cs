@@ -223,8 +223,7 @@ public class StorageManager : MonoBehaviour
     public void DownloadForRestore(GameData data)
     {
         var bn = rt.ExternalConnect.S3BucketName;
-        System.Type settingdata;
-        settingdata = typeof(GameData);
+        System.Type settingdata = typeof(GameData);
         System.Reflection.FieldInfo Flg, DDFlg;
         var dir = "release/accounting/";
 
@@ -291,9 +290,7 @@ public class StorageManager : MonoBehaviour
         var ret = false;
 
         var bn = rt.ExternalConnect.S3BucketName;
-        var version = string.Empty;
-        
-        version = storageClient.DownloadText(bn, "release/version.xml");
+        var version = storageClient.DownloadText(bn, "release/version.xml");
         // DownloadText returns an empty string when the download fails: no update is reported.
         if (string.IsNullOrEmpty(version))
         {
@@ -328,14 +325,13 @@ public class StorageManager : MonoBehaviour
     /// <summary>
     /// アップデート専用
     /// </summary>
-    public void DownloadOnUpdate(string currentVeresion)
+    public void DownloadOnUpdate(string currentVersion)
     {
         var bn = rt.ExternalConnect.S3BucketName;
-        var text = string.Empty;
         var dir = "release/";
 
         // フォルダ読み込みの前には必ず
-        text = storageClient.DownloadText(bn, "release/update.xml");
+        storageClient.DownloadText(bn, "release/update.xml");
         Download(bn, dir);
     }
     #endregion
@@ -348,10 +344,8 @@ public class StorageManager : MonoBehaviour
     /// <returns>一覧もファイルもすべて取得できたか</returns>
     private bool Download(string bucketName, string dir)
     {
-        var objList = new Dictionary<string, long>();
-
         // 全体ディレクトリ取得するまでもやらしといてください
-        objList = storageClient.GetObjectKeyList(bucketName, dir);
+        var objList = storageClient.GetObjectKeyList(bucketName, dir);
         while (objList == null) continue;
         var ok = !storageClient.isError;
 

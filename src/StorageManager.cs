@@ -297,11 +297,6 @@ public class StorageManager : MonoBehaviour
             needUpdate(false);
             yield break;
         }
-        while (true)
-        {
-            if (!string.IsNullOrEmpty(version)) break;
-            yield return null;
-        }
 
         var currntVers = Util.ConvertVersionStringForCompare(currentVersion);
         var updtVers = Util.ConvertVersionStringForCompare(version);

@@ -36,10 +36,11 @@ namespace Amazon.S3
 
         static string BucketDir(string bucketName)
         {
-            if (string.IsNullOrEmpty(bucketName) || bucketName.Contains('/') || bucketName.Contains('\\') || bucketName == "." || bucketName == "..")
-                return null;
-            var dir = Path.Combine(Root, bucketName);
-            return Directory.Exists(dir) ? dir : null;
+            var dir = string.IsNullOrEmpty(bucketName) || bucketName.Contains('/') || bucketName.Contains('\\') || bucketName == "." || bucketName == ".."
+                ? null : Path.Combine(Root, bucketName);
+            if (dir == null || !Directory.Exists(dir))
+                throw new AmazonS3Exception("NoSuchBucket: The specified bucket does not exist: " + bucketName);
+            return dir;
         }
 
         static int CompareUtf8(string a, string b)
@@ -64,8 +65,7 @@ namespace Amazon.S3
 
         static ListObjectsResponse List(ListObjectsRequest request)
         {
-            var dir = BucketDir(request.BucketName)
-                ?? throw new AmazonS3Exception("NoSuchBucket: The specified bucket does not exist: " + request.BucketName);
+            var dir = BucketDir(request.BucketName);
             var prefix = request.Prefix ?? string.Empty;
             var delimiter = request.Delimiter;
 
@@ -111,20 +111,13 @@ namespace Amazon.S3
             {
                 error = e as AmazonS3Exception ?? new AmazonS3Exception(e.Message, e);
             }
-            try
-            {
-                callback?.Invoke(new AmazonServiceResult<GetObjectRequest, GetObjectResponse>(request, response, error));
-            }
-            finally
-            {
-                response?.ResponseStream.Dispose();
-            }
+            // The caller owns the response stream and disposes of it.
+            callback?.Invoke(new AmazonServiceResult<GetObjectRequest, GetObjectResponse>(request, response, error));
         }
 
         static Stream Open(string bucketName, string key)
         {
-            var dir = BucketDir(bucketName)
-                ?? throw new AmazonS3Exception("NoSuchBucket: The specified bucket does not exist: " + bucketName);
+            var dir = BucketDir(bucketName);
             if (!string.IsNullOrEmpty(key))
             {
                 var path = Path.TrimEndingDirectorySeparator(Path.GetFullPath(Path.Combine(dir, key)));
